@@ -143,7 +143,7 @@ namespace MVC.BLL
             short errValue = 0;
             // Each per-axis result is added to the total, so a nonzero sum means at least one call
             // failed. Codes of opposite sign can cancel each other out.
-            for (short i = 1; i < 8; i++)
+            for (short i = 1; i < 9; i++)
             {
                 errValue += GTS.GT_AxisOn(i);
             }
@@ -159,7 +159,7 @@ namespace MVC.BLL
             if (!m_bIsUseIO)
             { return -1; }
             short errValue = 0;
-            for (short i = 1; i < 8; i++)
+            for (short i = 1; i < 9; i++)
             {
                 errValue += GTS.GT_AxisOff(i);
             }
