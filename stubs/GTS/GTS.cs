@@ -84,9 +84,10 @@ namespace MVC.BLL
 		{
 			if (!a.Moving)
 				return a.StartPos;
-			double travelled = (NowMs - a.StartMs) * (a.Mode == ModeJog ? a.Vel : Math.Abs(a.Vel));
+			double elapsed = NowMs - a.StartMs;
 			if (a.Mode == ModeJog)
-				return a.StartPos + travelled;
+				return a.StartPos + a.Vel * elapsed;
+			double travelled = Math.Abs(a.Vel) * elapsed;
 			double distance = a.Target - a.StartPos;
 			if (travelled < Math.Abs(distance))
 				return a.StartPos + Math.Sign(distance) * travelled;
