@@ -67,7 +67,7 @@ namespace MVC.Tests
 		{
 			GTS.Sensors.Adc[0] = 1.5;
 			GTS.Sensors.Adc[2] = 2.0;
-			Assert.Equal(0, GTSController.Trap(1, 1000, 50));
+			Assert.Equal(0, GTSController.Trap(1, 1000, 5));
 			Assert.NotEqual(1000, Position(1));
 			Assert.Equal(0, GTSController.IsAxisMotionCompleted(1));
 			Assert.Equal(1000, Position(1));

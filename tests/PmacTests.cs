@@ -107,7 +107,7 @@ namespace MVC.Tests
 		[Fact]
 		public void TrapMovesReachTheirTargets()
 		{
-			Assert.Equal(0, PmacController.TrapMoveAxis(1, 2.5, 0.05));
+			Assert.Equal(0, PmacController.TrapMoveAxis(1, 2.5, 0.01));
 			Assert.Equal(0, PmacController.UpdateAxisStateAll());
 			Assert.NotEqual(0, PmacController.IsFinishMove(1, 2.5));
 			Assert.Equal(0, WaitForStop(1, 2.5));
