@@ -70,7 +70,9 @@ namespace MVC.Tests
 		{
 			string file = Harness.BaseDirectory + "DATAFILE/RecordData.sqlite";
 			SQLiteConnection.ClearAllPools();
-			File.Delete(file);
+			// A first start has no DATAFILE folder: IniDataTable makes it.
+			if (Directory.Exists(Harness.BaseDirectory + "DATAFILE"))
+				Directory.Delete(Harness.BaseDirectory + "DATAFILE", true);
 			SqliteAssist.IniDataTable();
 			Assert.True(File.Exists(file));
 		}
@@ -162,9 +164,23 @@ namespace MVC.Tests
 			public string Name { get; set; }
 		}
 
+		public class LogRow
+		{
+			public object LOG_NO { get; set; }
+			public string LOGIN_NAME { get; set; }
+			public string OPERATE_TIME { get; set; }
+			public string OPERATE_CONTENT { get; set; }
+		}
+
 		[Fact]
 		public void BatchInsertAndDeleteWorkOnTheCallersFile()
 		{
+			// Without a file of the caller's own, they work on the program's database.
+			Assert.True(SqliteAssist.BatchInsert("DATA_LOG", new List<LogRow> { new LogRow { LOGIN_NAME = "batch" } }));
+			Assert.Equal("batch", SqliteAssist.GetScalarString("select LOGIN_NAME from DATA_LOG", null));
+			Assert.True(SqliteAssist.DeleteTableData("DATA_LOG"));
+			Assert.Equal(0, SqliteAssist.GetScalarInt("select count(*) from DATA_LOG", null));
+
 			string file = Path.Combine(Path.GetTempPath(), "batch-" + Guid.NewGuid() + ".s3db");
 			string saved = SqliteAssist.m_ConnectionString;
 			SqliteAssist.m_ConnectionString = "DataSource=" + file;

@@ -27,6 +27,7 @@ namespace MVC.DAL
                 con.ConnectionString = "Data Source=" + filepath + ";Version=3;";
                 if (!File.Exists(filepath))
                 {  // 文件不存在则建立该文件
+                    Directory.CreateDirectory(AppDomain.CurrentDomain.BaseDirectory + "DATAFILE");   // CreateFile makes no folder
                     SQLiteConnection.CreateFile(filepath);   // 创建数据库文件
 
                     //数据库不存在则需要创建相关表
@@ -327,7 +328,7 @@ namespace MVC.DAL
 
         }
 
-        public static string m_ConnectionString = @"DataSource=D:\Test\Sqllite\DB\Test.s3db";
+        public static string m_ConnectionString = "Data Source=" + AppDomain.CurrentDomain.BaseDirectory + "DATAFILE\\RecordData.sqlite;Version=3;";
         static object lockObj = new object();
         public static List<string> sqlAllImage = new List<string>();
         public static List<string> sqlAllHeart = new List<string>();
