@@ -43,6 +43,12 @@ namespace MVC.Tests
 				File.WriteAllText(ParameterFile, shipped.Replace("\"HomeMode\": 0", "\"HomeMode\": \"x\"").Replace("\"XMoveMaxRange\": 910.0", "\"XMoveMaxRange\": 500.5"));
 				Assert.Equal(1, AxisInfo.InitAxisParam());
 				Assert.Equal(910.0, AxisInfo.m_MachinePositionDistance.XMoveMaxRange);
+				Assert.Equal(2000.0, AxisInfo.m_SingleAxisInfo[0].PulseTOMM);
+
+				File.WriteAllText(ParameterFile, shipped.Replace("\"XMoveMaxRange\": 910.0", "\"XMoveMaxRange\": 500.5").Replace("\"XMoveMinRange\": 0.0", "\"XMoveMinRange\": \"x\""));
+				Assert.Equal(1, AxisInfo.InitAxisParam());
+				Assert.Equal(500.5, AxisInfo.m_MachinePositionDistance.XMoveMaxRange);
+				Assert.Equal(1090.0, AxisInfo.m_MachinePositionDistance.YMoveMaxRange);
 
 				File.Delete(ParameterFile);
 				Assert.Equal(1, AxisInfo.InitAxisParam());

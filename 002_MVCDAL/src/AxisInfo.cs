@@ -62,7 +62,7 @@ namespace MVC.DAL
 		/// <summary>
 		/// Returns 0 if the whole file was read and 1 on any failure. Arrays are filled with
 		/// defaults before parsing, so a missing or broken file still leaves usable values. A
-		/// failure partway through leaves the sections read so far taken from the file and the rest
+		/// failure partway through leaves the values read so far taken from the file and the rest
 		/// left at their defaults.
 		/// </summary>
 		public static int InitAxisParam()
@@ -112,7 +112,6 @@ namespace MVC.DAL
 
 					JObject data_singleAxisInfoList = JObject.Parse(robj_singleAxisInfoList[i].ToString());
 
-					m_SingleAxisInfo[i] = new SingleAxisInfo();
 					m_SingleAxisInfo[i].AxisNo = int.Parse(data_singleAxisInfoList["AxisNo"].ToString());
 					m_SingleAxisInfo[i].IsHome = bool.Parse(data_singleAxisInfoList["IsHome"].ToString());
 					// IsHomeOK is not read from the file and is always reset to 1 here. Position
@@ -151,7 +150,6 @@ namespace MVC.DAL
 
 					JObject data_loadPositonInfoList = JObject.Parse(robj_loadPositonInfoList[i].ToString());
 
-					m_loadPositonInfoList[i] = new LoadOnePositonInfo();
 					m_loadPositonInfoList[i].PositonNo = int.Parse(data_loadPositonInfoList["PositonNo"].ToString());
 					m_loadPositonInfoList[i].PositonShowName = data_loadPositonInfoList["PositonShowName"].ToString();
 					m_loadPositonInfoList[i].AxisStringName = data_loadPositonInfoList["AxisStringName"].ToString();
@@ -166,7 +164,6 @@ namespace MVC.DAL
 				// string 转 Json处理，使用 Newtonsoft.Json   NuGet
 				JObject data_machinePosition = JObject.Parse(robj_machinePositionDistance);
 
-				m_MachinePositionDistance = new MachinePositionDistance();
 				m_MachinePositionDistance.No = int.Parse(data_machinePosition["No"].ToString());
 				// Point.Parse expects the "x,y" form written by Point.ToString in the invariant
 				// culture, for example "12.5,3".
@@ -198,7 +195,6 @@ namespace MVC.DAL
 
 					JObject data_lightParameterValueList = JObject.Parse(robj_lightParameterValueArray[i].ToString());
 
-					m_LightParameterValue[i] = new LightParameterValue();
 					m_LightParameterValue[i].NO = int.Parse(data_lightParameterValueList["NO"].ToString());
 					m_LightParameterValue[i].dotValue = double.Parse(data_lightParameterValueList["dotValue"].ToString());
 					m_LightParameterValue[i].ringRedValue = double.Parse(data_lightParameterValueList["ringRedValue"].ToString());
