@@ -148,10 +148,9 @@ namespace MVC.DAL
 			int intReslut = 1;
 			try
 			{
-				// The Win32 return value is ignored, so a failed write, such as a read-only file,
-				// still returns 0. Only a P/Invoke exception gives 1.
-				WritePrivateProfileString(section, key, value, filePath);
-				intReslut = 0;
+				// A failed write, such as a read-only file, returns 0 from Win32 and gives 1 here.
+				if (WritePrivateProfileString(section, key, value, filePath) != 0)
+					intReslut = 0;
 			}
 			catch (Exception)
 			{
@@ -173,8 +172,8 @@ namespace MVC.DAL
 			int intReslut = 1;
 			try
 			{
-				WritePrivateProfileString(section, key, value.ToString(), filePath);
-				intReslut = 0;
+				if (WritePrivateProfileString(section, key, value.ToString(), filePath) != 0)
+					intReslut = 0;
 			}
 			catch (Exception)
 			{
@@ -190,8 +189,8 @@ namespace MVC.DAL
 			int intReslut = 1;
 			try
 			{
-				WritePrivateProfileString(section, key, value.ToString(), filePath);
-				intReslut = 0;
+				if (WritePrivateProfileString(section, key, value.ToString(), filePath) != 0)
+					intReslut = 0;
 			}
 			catch (Exception)
 			{
@@ -207,8 +206,8 @@ namespace MVC.DAL
 			int intReslut = 1;
 			try
 			{
-				WritePrivateProfileString(section, key, value.ToString(), filePath);
-				intReslut = 0;
+				if (WritePrivateProfileString(section, key, value.ToString(), filePath) != 0)
+					intReslut = 0;
 			}
 			catch (Exception)
 			{

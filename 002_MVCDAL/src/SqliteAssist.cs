@@ -187,8 +187,8 @@ namespace MVC.DAL
                 if (connection.State != ConnectionState.Open)    // 检查数据闭关状态
                     connection.Open();
                 string queryHttpRecord = "select * from USERS;";
-                SQLiteCommand cmd = new SQLiteCommand(queryHttpRecord, connection);
-                SQLiteDataReader dr = cmd.ExecuteReader();  // 读取数据库的某一个表，然后把它填充到DataReader对象中
+                using (SQLiteCommand cmd = new SQLiteCommand(queryHttpRecord, connection))
+                using (SQLiteDataReader dr = cmd.ExecuteReader())  // 读取数据库的某一个表，然后把它填充到DataReader对象中
                 while (dr.Read())
                 {//读取DataReader直到所有的数据都读完为止
                     UserInfo fea = new UserInfo();

@@ -59,7 +59,12 @@ namespace MVC.DAL
                         richTextBoxShowInfo = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss fff  ") + addInfo + "\r\n";
                     }
                    else
-                    richTextBoxShowInfo = richTextBoxShowInfo.Replace("\r\n", "\r" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss fff  ") + addInfo + "\r\n");
+                    {
+                        // The new entry goes in at the closing line break only; a message may hold others.
+                        int end = richTextBoxShowInfo.LastIndexOf("\r\n");
+                        if (end >= 0)
+                            richTextBoxShowInfo = richTextBoxShowInfo.Remove(end, 2).Insert(end, "\r" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss fff  ") + addInfo + "\r\n");
+                    }
                 }
                 else
                 {
