@@ -25,7 +25,7 @@ namespace MVC.Tests
 		}
 
 		[Fact]
-		public void LightValuesGoOutOnCom7UntilThePortIsClosed()
+		public void LightValuesGoOutOnCom7OnceThePortIsOpen()
 		{
 			File.Delete("COM7");
 			File.Delete("COM7.peer");
@@ -36,13 +36,16 @@ namespace MVC.Tests
 					Thread.Sleep(10);
 				using (var peer = new FileStream("COM7.peer", FileMode.Open, FileAccess.Read))
 				{
+					Assert.False(DistanceControl.SerialPortWrite(5, 0));
 					Assert.True(DistanceControl.InitLightControl());
 					Assert.True(DistanceControl.SerialPortWrite(5, 0));
 					Assert.Equal("SA0005#", Read(peer, 7));
 					Assert.True(DistanceControl.SerialPortWrite(125, 1));
 					Assert.Equal("SB0125#", Read(peer, 7));
+					// A second start opens the port again.
 					Assert.True(DistanceControl.InitLightControl());
-					Assert.False(DistanceControl.SerialPortWrite(5, 0));
+					Assert.True(DistanceControl.SerialPortWrite(7, 0));
+					Assert.Equal("SA0007#", Read(peer, 7));
 				}
 			}
 			finally

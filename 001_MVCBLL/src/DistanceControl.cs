@@ -18,13 +18,15 @@ namespace MVC.BLL
         /// <returns></returns>
         public static bool InitLightControl()
         {
-            // If the port is already open it is closed and left closed, and true is still
-            // returned, so calling this twice in a row leaves no open port.
+            // If the port is already open it is closed and opened again.
             if (serialPortCom1.IsOpen)
             {
                 if (ClosePort(1))
                 {
-
+                    if (!OpenPort(1))
+                    {
+                        return false;
+                    }
                 }
             }
             else
@@ -52,8 +54,7 @@ namespace MVC.BLL
                     serialPortCom1.Open();
                     serialPortCom1.DiscardInBuffer();
                     serialPortCom1.DiscardOutBuffer();
-                    // The handler is attached on every successful open and never detached in
-                    // ClosePort, so each reopen adds another subscription.
+                    // The handler is attached on every successful open and detached in ClosePort.
                     serialPortCom1.DataReceived += ComPowerReceive;
                     result = true;
                 }
@@ -105,6 +106,7 @@ namespace MVC.BLL
                 if (typeCom == 1)
                 {
                     serialPortCom1.Close();
+                    serialPortCom1.DataReceived -= ComPowerReceive;
                     result = true;
                 }
 
