@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 using System.Threading;
 using MVC.BLL;
@@ -102,6 +103,28 @@ namespace MVC.Tests
 			Assert.Equal(x, PmacController.currentPos[0]);
 
 			Assert.Equal(2, PmacController.JOGMove(3, 1));
+		}
+
+		[Fact]
+		public void StatusPollOnAnotherThreadKeepsItsOwnReplies()
+		{
+			Exception pollError = null;
+			var poll = new Thread(() =>
+			{
+				try
+				{
+					for (int i = 0; i < 2000; i++)
+						Assert.Equal(0, PmacController.UpdateAxisStateAll());
+				}
+				catch (Exception e)
+				{
+					pollError = e;
+				}
+			});
+			poll.Start();
+			while (poll.IsAlive)
+				Assert.Equal(0, PmacController.ServerOnOrOff(1));
+			Assert.Null(pollError);
 		}
 
 		[Fact]

@@ -20,9 +20,10 @@ namespace MVC.BLL
         private static ISyncGpasciiCommunicationInterface comm = null;
         public static ISyncTerminalCommunicationInterface SyncTerminal = null;
         /// <summary>
-        /// Shared scratch buffer for single-command replies; it is overwritten by every call, so
-        /// read it right after the call that filled it.
+        /// Scratch buffer for single-command replies, one per thread; it is overwritten by every
+        /// call on that thread, so read it right after the call that filled it.
         /// </summary>
+        [ThreadStatic]
         static string response = "";
         /// <summary>
         /// lock with this using high frequency issue
@@ -252,9 +253,10 @@ namespace MVC.BLL
             }
         }
         /// <summary>
-        /// Holds the status of the most recent command; it is shared by all methods and threads, so
-        /// it is only meaningful right after the call that set it.
+        /// Holds the status of the most recent command on this thread; it is shared by all methods,
+        /// so it is only meaningful right after the call that set it.
         /// </summary>
+        [ThreadStatic]
         private static Status pmacRtn;
         /// <summary>
         /// all table axis go home
