@@ -578,6 +578,7 @@ namespace MVC.BLL
             if (errResult != 0)
             {
                 StopAxis(axis);
+                m_HomeGTSStop = false;   // StopAxis set it; the homing goes on
                 errResult = GTS.GT_PrfJog(axis);
                 if (errResult != 0)
                     return errResult;
@@ -783,6 +784,7 @@ namespace MVC.BLL
             if (errResult != 0)
             {
                 StopAxis(axis);
+                m_HomeGTSStop = false;   // StopAxis set it; the homing goes on
                 errResult = GTS.GT_PrfJog(axis);
                 if (errResult != 0)
                     return errResult;
@@ -907,6 +909,7 @@ namespace MVC.BLL
                 if (errResult != 0)
                 {
                     StopAxis(axis);
+                    m_HomeGTSStop = false;   // StopAxis set it; the homing goes on
                     errResult = GTS.GT_PrfJog(axis);
                     if (errResult != 0)
                         return errResult;
