@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text;
 using System.Runtime.InteropServices;
 namespace MVC.DAL
@@ -116,8 +117,8 @@ namespace MVC.DAL
 
 
 		/// <summary>
-		/// Parsing uses the current culture, and so does the write in WriteIniDB. A file written
-		/// under a comma-decimal culture can read back as 0 under another culture.
+		/// Parsing uses the invariant culture, as does the write in WriteIniDB, so a file reads
+		/// the same under every culture.
 		/// </summary>
 		public static double ReadIniDB(string section, string key, double def, string filePath)
 		{
@@ -125,9 +126,9 @@ namespace MVC.DAL
 			double doubleReslut = 0;
 			try
 			{
-				GetPrivateProfileString(section, key, def.ToString(), temp, 1024
+				GetPrivateProfileString(section, key, def.ToString(CultureInfo.InvariantCulture), temp, 1024
 				, filePath);
-				doubleReslut = double.Parse(temp.ToString());
+				doubleReslut = double.Parse(temp.ToString(), NumberStyles.Float, CultureInfo.InvariantCulture);
 			}
 			catch
 			{
@@ -206,7 +207,7 @@ namespace MVC.DAL
 			int intReslut = 1;
 			try
 			{
-				if (WritePrivateProfileString(section, key, value.ToString(), filePath) != 0)
+				if (WritePrivateProfileString(section, key, value.ToString(CultureInfo.InvariantCulture), filePath) != 0)
 					intReslut = 0;
 			}
 			catch (Exception)
