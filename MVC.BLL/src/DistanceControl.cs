@@ -144,7 +144,7 @@ namespace MVC.BLL
             {
                 // D3 pads to three digits, for example 5 gives "005", so the command is "SA0005#";
                 // values of 1000 or more produce four digits and negatives get a sign.
-                string value = string.Format("{0:D3}", textData); ;
+                string value = string.Format("{0:D3}", textData);
                 // Any channel other than 0 goes to channel B.
                 if (channel == 0)
                     serialPortCom1.Write("SA0" + value + "#");

@@ -80,7 +80,7 @@ namespace MVC.BLL
                     // The reply is expected as "Motor[1].AmpEna=value", and element [1] after
                     // splitting on '=' and newline is parsed as hex. A failed status here clears
                     // IsConnect, but parsing still runs on whatever came back.
-                    pmacRtn = pmacRtn = GetResponse(@"Motor[1].AmpEna", out response);
+                    pmacRtn = GetResponse(@"Motor[1].AmpEna", out response);
                     if (pmacRtn != Status.OK)
                     {
                         IsConnect = false;
@@ -95,7 +95,7 @@ namespace MVC.BLL
                     }
                     
                     // Axis 2 gets the same check-and-enable sequence as axis 1.
-                    pmacRtn = pmacRtn = GetResponse(@"Motor[2].AmpEna", out response);
+                    pmacRtn = GetResponse(@"Motor[2].AmpEna", out response);
                     if (pmacRtn != Status.OK)
                     {
                         IsConnect = false;
@@ -166,7 +166,7 @@ namespace MVC.BLL
                     if (IsConnect)
                     {
 
-                        pmacRtn = pmacRtn = GetResponse(@"Motor[1].AmpEna", out response);
+                        pmacRtn = GetResponse(@"Motor[1].AmpEna", out response);
                         if (pmacRtn != Status.OK)
                         {
                             return 1;
@@ -189,7 +189,7 @@ namespace MVC.BLL
                     if (IsConnect)
                     {
 
-                        pmacRtn = pmacRtn = GetResponse(@"Motor[2].AmpEna", out response);
+                        pmacRtn = GetResponse(@"Motor[2].AmpEna", out response);
                         if (pmacRtn != Status.OK)
                         {
                             return 1;
@@ -521,7 +521,7 @@ namespace MVC.BLL
                     {
                         return 1;
                     }
-                    decimal retPos = new decimal(0, 0, 0, false, 1); ;
+                    decimal retPos = 0.0m;
                     string ret = null;
                     // Replies in exponent form such as 1.5E-05 go through decimal.Parse with Float
                     // style, because Convert.ToDecimal rejects exponents.
@@ -537,7 +537,7 @@ namespace MVC.BLL
                    
                     // Rounded to 4 decimals, for example 12.345678 becomes 12.3457, which is finer
                     // than the 0.002 tolerance used in IsFinishMove.
-                    currentPos[i] = Convert.ToDouble(Math.Round(retPos, 4)); ;
+                    currentPos[i] = Convert.ToDouble(Math.Round(retPos, 4));
                 }
               
                 return 0;
