@@ -97,9 +97,7 @@ namespace MVC.BLL
         /// <returns></returns>
         public static short InitAxisConfig(short axis)
         {
-            short errValue;
-            errValue = GTS.GT_AxisOn(axis);
-            return errValue;
+            return GTS.GT_AxisOn(axis);
         }
 
         /// <summary>
@@ -112,9 +110,7 @@ namespace MVC.BLL
             if (!m_bIsUseIO)
             { return -1; }
 
-            short errValue;
-            errValue = GTS.GT_AxisOn(axis);
-            return errValue;
+            return GTS.GT_AxisOn(axis);
         }
 
         /// <summary>
@@ -127,9 +123,7 @@ namespace MVC.BLL
             if (!m_bIsUseIO)
             { return -1; }
 
-            short errValue;
-            errValue = GTS.GT_AxisOff(axis);
-            return errValue;
+            return GTS.GT_AxisOff(axis);
         }
 
         /// <summary>
@@ -212,7 +206,6 @@ namespace MVC.BLL
             // 0.5.
             double velStart = vel / 2.0;
             short smoothTime = 0;
-            short axisS = axis;
             short errResult = 0;
             GTS.TTrapPrm trapPrm;
 
@@ -222,33 +215,33 @@ namespace MVC.BLL
 
             // Switching to trap mode can fail while the axis is still moving in another mode. The
             // axis is stopped and the switch is tried once more before giving up.
-            errResult = GTS.GT_PrfTrap(axisS);
+            errResult = GTS.GT_PrfTrap(axis);
             if (errResult != 0)
             {
-                // 1 << axisS - 1 parses as 1 << (axisS - 1) because subtraction binds tighter than
+                // 1 << axis - 1 parses as 1 << (axis - 1) because subtraction binds tighter than
                 // shift. For example, axis 3 gives mask 0x4.
-                GTS.GT_Stop(1 << axisS - 1, 1 << axisS - 1);
-                errResult = GTS.GT_PrfTrap(axisS);
+                GTS.GT_Stop(1 << axis - 1, 1 << axis - 1);
+                errResult = GTS.GT_PrfTrap(axis);
                 if (errResult != 0)
                 {
                     return errResult;
                 }
             }
-            errResult = GTS.GT_GetTrapPrm(axisS, out trapPrm);
+            errResult = GTS.GT_GetTrapPrm(axis, out trapPrm);
             trapPrm.acc = acc;
             trapPrm.dec = dec;
             trapPrm.velStart = velStart;
             trapPrm.smoothTime = smoothTime;
-            errResult = GTS.GT_SetTrapPrm(axisS, ref trapPrm);
+            errResult = GTS.GT_SetTrapPrm(axis, ref trapPrm);
             if (errResult != 0)
             {
                 return errResult;
             }
             /*set target position*/
-            errResult = GTS.GT_SetPos(axisS, position);   //unit: pulse
+            errResult = GTS.GT_SetPos(axis, position);   //unit: pulse
             /*set target velocity*/
-            errResult = GTS.GT_SetVel(axisS, vel);
-            errResult = GTS.GT_Update(1 << axisS - 1);
+            errResult = GTS.GT_SetVel(axis, vel);
+            errResult = GTS.GT_Update(1 << axis - 1);
 
             if (errResult != 0)
             {
@@ -1102,7 +1095,7 @@ namespace MVC.BLL
         public static int SetIO(int data, short state)
         {
             if (!m_bIsUseIO) return -1;
-            return GTS.GT_SetDoBit(12, (short)data, (short)state);
+            return GTS.GT_SetDoBit(12, (short)data, state);
         }
     }
 }
