@@ -68,7 +68,7 @@ namespace MVC.DAL
 		public static int InitAxisParam()
 		{
 			// 数据初始化
-			m_SingleAxisInfo = new SingleAxisInfo[6];
+			m_SingleAxisInfo = new SingleAxisInfo[AxisName.Length];
 			m_loadPositonInfoList = new LoadOnePositonInfo[LoadPostionItems.Length];
 			// The defaults step writes into these objects, so they must exist before
 			// InitParaLeftDefault is called.
@@ -243,10 +243,9 @@ namespace MVC.DAL
 				}
 
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
 				// Exceptions are swallowed. Callers only see the return code, not the message.
-				string msg = ex.Message;
 				ret = 1;
 			}
 
