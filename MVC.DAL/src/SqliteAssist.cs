@@ -186,18 +186,18 @@ namespace MVC.DAL
             {
                 if (connection.State != ConnectionState.Open)    // 检查数据闭关状态
                     connection.Open();
-                string queryHttpRecord = "select * from USERS;";
-                using (SQLiteCommand cmd = new SQLiteCommand(queryHttpRecord, connection))
+                string queryUsers = "select * from USERS;";
+                using (SQLiteCommand cmd = new SQLiteCommand(queryUsers, connection))
                 using (SQLiteDataReader dr = cmd.ExecuteReader())  // 读取数据库的某一个表，然后把它填充到DataReader对象中
                 while (dr.Read())
                 {//读取DataReader直到所有的数据都读完为止
-                    UserInfo fea = new UserInfo();
-                    fea.UserName = (dr.GetString(1));
-                    fea.UserPWD = dr.GetString(2);
-                    fea.UserLevel = int.Parse(dr.GetString(3));
-                    fea.CreateUser = dr.GetString(4);
-                    fea.CreateTime = dr.GetString(5);
-                    UserInfoList.Add(fea);
+                    UserInfo userInfo = new UserInfo();
+                    userInfo.UserName = dr.GetString(1);
+                    userInfo.UserPWD = dr.GetString(2);
+                    userInfo.UserLevel = int.Parse(dr.GetString(3));
+                    userInfo.CreateUser = dr.GetString(4);
+                    userInfo.CreateTime = dr.GetString(5);
+                    UserInfoList.Add(userInfo);
 
                 }
             }
@@ -223,18 +223,18 @@ namespace MVC.DAL
             OperationInfoDetailList.Clear();
             try
             {
-                string queryHttpRecord = "select * from DATA_LOG;";
-                DataTable dt = GetDataTable(queryHttpRecord, null);
+                string queryDataLog = "select * from DATA_LOG;";
+                DataTable dt = GetDataTable(queryDataLog, null);
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
 
 
-                    OperationInfoDetail fea = new OperationInfoDetail();
-                    fea.Log_No = int.Parse(dt.Rows[i]["LOG_NO"].ToString());
-                    fea.LoginName = dt.Rows[i]["LOGIN_NAME"].ToString();
-                    fea.OperateContent = dt.Rows[i]["OPERATE_CONTENT"].ToString();
-                    fea.OperateTime = dt.Rows[i]["OPERATE_TIME"].ToString();
-                    OperationInfoDetailList.Add(fea);
+                    OperationInfoDetail operationInfo = new OperationInfoDetail();
+                    operationInfo.Log_No = int.Parse(dt.Rows[i]["LOG_NO"].ToString());
+                    operationInfo.LoginName = dt.Rows[i]["LOGIN_NAME"].ToString();
+                    operationInfo.OperateContent = dt.Rows[i]["OPERATE_CONTENT"].ToString();
+                    operationInfo.OperateTime = dt.Rows[i]["OPERATE_TIME"].ToString();
+                    OperationInfoDetailList.Add(operationInfo);
 
                 }
             }
